@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for pooled effects; an effect counts as free for reuse when IsActive() returns false.
+/// </summary>
+public abstract class EffectAbstract : MonoBehaviour {
+	public abstract void Active (Vector3 pos, Color color);
+
+    public virtual bool IsActive() {
+        return gameObject.active;
+    }
+
+    public void Deactive() {
+        gameObject.active = false;
+    }
+
+    public virtual void Active(Vector3 pos) {
+        transform.position = pos;
+        gameObject.active = true;
+    }
+}
