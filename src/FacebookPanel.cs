@@ -149,12 +149,11 @@ public class FacebookPanel : MonoBehaviour {
     }
 
     public void Share() {
-        
+        FacebookManager.Instance.Share();
     }
 
     public void Invite() {
-
-        
+        FacebookManager.Instance.Invite();
     }
 
     public void OpenFanpage() {

@@ -496,9 +496,9 @@ public class GameUI : MonoBehaviour, ICleanable
         else
         {
             int _chapter = (levelData.level - 1) / Controller.GetTotalLevelPerChapter(levelData.mode);
-            // The star icon is recolored for the theme whose material is named "Ocean" and is
+            // The star icon is recolored for the theme whose material is named "海洋" and is
             // black for the rest.
-            if (Controller.Instance.themeMaterials[_chapter].name.Equals("Ocean"))
+            if (Controller.Instance.themeMaterials[_chapter].name.Equals("海洋"))
             {
                 img.color = new Color(1f, 0.9058824f, 0.827451f);
             }

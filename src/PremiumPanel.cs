@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Popup for the premium purchase; registers with BackButton while shown so the back key routes to

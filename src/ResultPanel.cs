@@ -5,9 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using UnityEngine.Purchasing;
-using SBR;
-using DG.Tweening;
 
 public class ResultPanel : MonoBehaviour, OnBack, ICleanable
 {

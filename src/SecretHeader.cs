@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using UnityEngine.Purchasing;
-using UnityEngine.Assertions;
 using Spine.Unity;
 using Spine;
-using DG.Tweening;
 
 public class SecretHeader : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections;
-using LuaFramework;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>

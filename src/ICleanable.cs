@@ -1,0 +1,4 @@
+public interface ICleanable
+{
+    void Clean();
+}

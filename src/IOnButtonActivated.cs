@@ -1,0 +1,5 @@
+/// <summary>Started by a DoorButton plate.</summary>
+public interface IOnButtonActivated
+{
+    void Active();
+}

@@ -1,0 +1,5 @@
+/// <summary>A handler of the back key, registered with BackButton.</summary>
+public interface OnBack
+{
+    void OnBack();
+}

@@ -1,0 +1,2 @@
+/// <summary>Rewards of a rewarded ad.</summary>
+public enum RewardType { FreeHint }
