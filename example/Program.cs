@@ -14,6 +14,11 @@ public static class Program
 {
     public const float Frame = 1f / 60f;
 
+    /// <summary>The popups and pictures that <c>show</c> names when they are on screen (they carry no text).</summary>
+    static readonly string[] Shown = { "Exit", "PremiumPanel", "SignIn", "HintPanel", "SkipPanel", "HintPanel_Stuck",
+        "PresentBox", "ConfirmPanel", "FacebookPanel", "ResultPanel", "MedalPop1", "MedalPop2", "MedalPop3", "MessagePanel",
+        "ConnectionTip", "Mode1Tutorial", "MaxSliceTutorial", "Congratulation", "StartPointer", "EndPointer", "Worm" };
+
     public static void Main(string[] args)
     {
         Scenes.Register();
@@ -90,10 +95,13 @@ public static class Program
                 {
                     Console.WriteLine("| " + text.Replace("\n", " "));
                 }
-                GameObject result = EngineHost.Find("ResultPanel");
-                if (result != null && result.activeInHierarchy)
+                foreach (string name in Shown)
                 {
-                    Console.WriteLine("| medals: " + result.GetComponentsInChildren<UnityEngine.UI.Image>().Count(i => i.name.StartsWith("MedalPop")));
+                    GameObject go = EngineHost.Find(name);
+                    if (go != null && go.activeInHierarchy)
+                    {
+                        Console.WriteLine("| [" + name + "]");
+                    }
                 }
                 break;
             case "quit":

@@ -4,13 +4,6 @@ using UnityEngine;
 /// <summary>The daily challenge: a new day every Controller.dailyWaitTime hours clears its progress.</summary>
 public class DailyChallengeManager : MonoBehaviour
 {
-    public static DailyChallengeManager Instance;
-
-    void Awake()
-    {
-        Instance = this;
-    }
-
     public void SetUp()
     {
         string start = PlayerPrefs.GetString("DailyChallengeStartTime", "");
