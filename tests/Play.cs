@@ -30,6 +30,7 @@ public abstract class Play : IDisposable
     public void Dispose()
     {
         server?.Kill();
+        server?.WaitForExit();
         EngineHost.Reset();
         File.Delete(prefs);
     }
