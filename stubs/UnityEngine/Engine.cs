@@ -236,7 +236,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour)
                 {
                     Call(c, "OnTriggerEnter2D", collider);
-                    Call(c, "OnCollisionEnter2D", new Collision2D(collider, other));
+                    Call(c, "OnCollisionEnter2D", new Collision2D(collider));
                 }
         }
 

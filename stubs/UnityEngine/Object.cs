@@ -29,29 +29,16 @@ namespace UnityEngine
 
         internal Object CloneShallow() { return (Object)MemberwiseClone(); }
 
-        public static GameObject Instantiate(GameObject original) { return Copy(original, null, out _); }
-        public static GameObject Instantiate(GameObject original, Transform parent) { return Copy(original, parent, out _); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            if (original is GameObject g) return (T)(Object)Copy(g, parent, out _);
-            if (original is Component c) { Copy(c.gameObject, parent, out var map); return (T)map[c]; }
-            var o = original.CloneShallow();
-            o.name = original.name + "(Clone)";
-            return (T)o;
-        }
-
         // Deep copy of the hierarchy; fields pointing into it are remapped to the copies.
-        static GameObject Copy(GameObject original, Transform parent, out Dictionary<object, object> map)
+        public static GameObject Instantiate(GameObject original, Transform parent)
         {
-            map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyTree(original, map);
             foreach (var pair in map)
                 if (pair.Value is Component comp)
                     RemapFields(comp, map);
             root.name = original.name + "(Clone)";
-            if (parent is null) root.transform.localPosition = original.transform.position;
-            else root.transform.Reparent(parent, false);
+            root.transform.Reparent(parent, false);
             EngineHost.Activated(root);
             return root;
         }
@@ -262,7 +249,7 @@ namespace UnityEngine
         {
             if (!EngineHost.Runs(gameObject) || !gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                Debug.Log("Error: Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine(this, routine);
@@ -271,7 +258,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
         public void Invoke(string methodName, float delay)
         {

@@ -11,37 +11,19 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;
-        public Sprite sprite { get; set; }
     }
 
     public sealed class MeshRenderer : Renderer { }
 
     public sealed class MeshFilter : Component
     {
-        Mesh _mesh;
-        bool owned;
-
-        // As in Unity, reading `mesh` gives this filter its own copy of a shared mesh (e.g. after Instantiate).
-        public Mesh mesh
-        {
-            get
-            {
-                if (!owned) _mesh = _mesh is null ? new Mesh() : new Mesh { name = _mesh.name, vertices = _mesh.vertices, triangles = _mesh.triangles };
-                owned = true;
-                return _mesh;
-            }
-            set { _mesh = value; owned = true; }
-        }
-
-        internal override void ResetClone() { owned = false; }
+        public Mesh mesh { get; set; }
     }
 
     public sealed class Mesh : Object
     {
-        Vector3[] _vertices = new Vector3[0];
-        int[] _triangles = new int[0];
-        public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); } }
-        public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = (int[])value.Clone(); } }
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
     }
 
     public class Material : Object
@@ -107,9 +89,8 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        internal Collision2D(Collider2D collider, GameObject gameObject) { this.collider = collider; this.gameObject = gameObject; }
+        internal Collision2D(Collider2D collider) { this.collider = collider; }
         public Collider2D collider { get; }
-        public GameObject gameObject { get; }
     }
 
     public sealed class AudioClip : Object { }
@@ -118,13 +99,11 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot;
 
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
     }
 }

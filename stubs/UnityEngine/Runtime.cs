@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static bool GetMouseButton(int button) { return button == 0 && pressed; }
         public static Vector3 mousePosition { get { return position; } }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
     }
@@ -30,8 +29,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCount { get { return EngineHost.loaded.Count; } }
         public static Scene GetActiveScene() { return new Scene(EngineHost.active); }
         public static Scene GetSceneAt(int index) { return new Scene(EngineHost.loaded[index]); }
 
