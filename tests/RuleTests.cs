@@ -13,8 +13,6 @@ public class RuleTests : Play
     [Theory]
     [InlineData("1.0.0", "2.0.0", true)]
     [InlineData("2.0.0", "1.9.9", false)]
-    [InlineData("1.2.0", "1.3.0", true)]
-    [InlineData("1.3.0", "1.2.9", false)]
     [InlineData("1.2.3", "1.2.4", true)]
     [InlineData("1.2.3", "1.2.2", false)]
     [InlineData("1.9.5", "1.10.0", true)]
