@@ -45,6 +45,7 @@ public class HintManager : MonoBehaviour
         if (total <= 0)
             return false;
         PrefInfo.SetTotalSkip(total - 1);
+        GameController.Instance.ui.skipPanel.Hide();
         GameController.Instance.SkipLevel();
         return true;
     }

@@ -133,7 +133,7 @@ public class LevelTests : LevelPlay
         Assert.True(On("Menu"));
     }
 
-    // Job 9: retry restarts; the worm after 8 retries; the stuck panel once at the 10th, closing it restarts.
+    // Job 9: retry restarts; the worm after 8 retries; the stuck panel once at the 10th, its hint with none saved restarts.
     [Fact]
     public void RetryRestartsAndStuckPanelShowsOnce()
     {
@@ -150,7 +150,8 @@ public class LevelTests : LevelPlay
         Retry(1);
         Assert.True(On("HintPanel_Stuck"));
         Assert.Equal("1/2", Text("SliceText"));
-        Input("tap HintPanel_Stuck Close", "wait 0.5");
+        Input("tap HintPanel_Stuck Hint", "wait 0.5");
+        Assert.False(On("HintPanel_Stuck"));
         Assert.Equal("0/2", Text("SliceText"));
         Retry(1);
         Assert.False(On("HintPanel_Stuck"));

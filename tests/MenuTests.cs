@@ -82,12 +82,15 @@ public class MenuTests : Play
         Assert.Equal(Controller.Instance.backGroundColors[Controller.halloweenModeID], Get<Image>("Background").color);
     }
 
-    // Job 10: Escape and Back leave a level for the menu; premium milestones up to the level flagged.
+    // Job 10: Escape closes an open hint panel first, then leaves the level, as Back does; premium milestones flagged.
     [Fact]
     public void BackToMenu()
     {
         PlayerPrefs.SetInt("TotalUnlockedLevel_normal", 100);
         OpenLevel(95);
+        Input("tap GameUI ShowHintPanel", "key escape", "wait 1");
+        Assert.False(Up("HintPanel"));
+        Assert.True(Up("GameController") && Get<GameUI>("GameUI").canPress);
         Input("key escape", "wait 1");
         Assert.True(Up("Menu"));
         Assert.False(Up("GameController") || Up("GameUI"));

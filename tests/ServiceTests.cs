@@ -44,7 +44,7 @@ public class ServiceTests : LevelPlay
         Assert.Equal(new Vector3(2f, 1f, -5f), Find("EndPointer").transform.localPosition);
     }
 
-    // Job 12: a skip finishes the level with no medals; with none or an unpaid purchase nothing.
+    // Job 12: a skip closes the panel and finishes with no medals, the result holding the buttons; with none or unpaid nothing.
     [Fact]
     public void SkipFinishesWithNoMedalsAndUnpaidGivesNone()
     {
@@ -53,9 +53,11 @@ public class ServiceTests : LevelPlay
         Assert.False(On("ResultPanel"));
         Assert.Equal(0, PrefInfo.GetTotalSkip());
         PrefInfo.SetTotalSkip(1);
-        Input("tap SkipPanel Close", "tap GameUI ShowSkipPanel", "tap GameUI Skip", "wait 2");
+        Assert.True(On("SkipPanel"));
+        Input("key escape", "wait 0.5", "tap GameUI ShowSkipPanel", "tap GameUI Skip", "wait 2");
         Assert.Equal(0, PrefInfo.GetTotalSkip());
         Assert.True(On("ResultPanel"));
+        Assert.False(On("SkipPanel") || UI.canPress);
         Assert.Equal(0, Medals);
         Assert.Equal("稍后再试试", Text("ResultPanel.congratText"));
         Assert.Equal(1, PrefInfo.GetTotalUnlockedLevel(GameMode.normal));
