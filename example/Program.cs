@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
+using Spine.Unity;
 
 /// <summary>
 /// The start: does the engine's part. Loads build index 0 (or the scene named by the first argument), runs
@@ -15,7 +17,7 @@ public static class Program
     public const float Frame = 1f / 60f;
 
     /// <summary>The popups and pictures that <c>show</c> names when they are on screen (they carry no text).</summary>
-    static readonly string[] Shown = { "Exit", "PremiumPanel", "SignIn", "HintPanel", "SkipPanel", "HintPanel_Stuck",
+    static readonly string[] Shown = { "ButtonPanel", "Exit", "PremiumPanel", "SignIn", "HintPanel", "SkipPanel", "HintPanel_Stuck",
         "PresentBox", "ConfirmPanel", "FacebookPanel", "ResultPanel", "MedalPop1", "MedalPop2", "MedalPop3", "MessagePanel",
         "ConnectionTip", "Mode1Tutorial", "MaxSliceTutorial", "Congratulation", "StartPointer", "EndPointer", "Worm" };
 
@@ -82,6 +84,11 @@ public static class Program
             case "touch":
                 EngineHost.Touch(EngineHost.Find(a[1]), EngineHost.Find(a[2]));
                 break;
+            case "slide":
+                // The finger drags the scroller to the value, then lifts: the slider's pointer-up calls OnNotScroll.
+                EngineHost.Find("Scroller").GetComponent<Slider>().value = Number(a[1]);
+                Tap("GameUI", "OnNotScroll", new object[0]);
+                break;
             case "key":
                 EngineHost.PressKey(KeyCode.Escape);
                 break;
@@ -94,6 +101,10 @@ public static class Program
                 foreach (string text in EngineHost.VisibleTexts().Where(t => t.Length > 0))
                 {
                     Console.WriteLine("| " + text.Replace("\n", " "));
+                }
+                foreach (SkeletonGraphic skeleton in EngineHost.Active<SkeletonGraphic>().Where(s => s.AnimationState.Current(0) != null))
+                {
+                    Console.WriteLine("| [" + skeleton.name + ": " + skeleton.AnimationState.Current(0) + "]");
                 }
                 foreach (string name in Shown)
                 {

@@ -34,7 +34,9 @@ public static class Scenes
         GameObject gdpr = Obj("GDPR", null);
         Button fullScreen = Make<Button>("FullScreenButton", gdpr.transform);
         fullScreen.interactable = false;
-        Add<ZalrelixGDPR>(gdpr, "FullScreenButton", fullScreen, "ButtonPanel", Obj("ButtonPanel", gdpr.transform));
+        GameObject buttonPanel = Obj("ButtonPanel", gdpr.transform);
+        buttonPanel.active = false;
+        Add<ZalrelixGDPR>(gdpr, "FullScreenButton", fullScreen, "ButtonPanel", buttonPanel);
         GameObject loaderPanel = Obj("LoaderPanel", null);
         loaderPanel.active = false;
         Make<GameLoader>("Loader", null, "momo", Make<SkeletonGraphic>("Momo", null), "obj", loaderPanel,

@@ -249,10 +249,15 @@ namespace UnityEngine
 
         public static GameObject Find(string name) { return objects.FirstOrDefault(go => go.name == name); }
 
+        // The components of type T on active objects.
+        public static List<T> Active<T>()
+        {
+            return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToList();
+        }
+
         public static List<string> VisibleTexts()
         {
-            return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components)
-                .OfType<Text>().Where(t => t.enabled).Select(t => t.text).ToList();
+            return Active<Text>().Where(t => t.enabled).Select(t => t.text).ToList();
         }
 
         // ---- lifecycle ----

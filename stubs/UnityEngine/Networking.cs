@@ -62,6 +62,8 @@ namespace UnityEngine.Networking
         {
             try
             {
+                // A phone without network fails at once, as when the server can't be reached.
+                if (Application.internetReachability == NetworkReachability.NotReachable) throw new HttpRequestException("No network");
                 using var response = await client.SendAsync(request).ConfigureAwait(false);
                 string body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 responseCode = (long)response.StatusCode;
