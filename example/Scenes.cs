@@ -148,7 +148,7 @@ public static class Scenes
 
         Color[] colors = Enumerable.Range(0, 39).Select(i => new Color(i / 100f, 0.5f, 0.5f)).ToArray();
         Material[] materials = colors.Select((c, i) => new Material { name = i == OceanChapter ? "海洋" : "Theme" + i, color = c }).ToArray();
-        Make<Controller>("Controller", null, "json", "[]", "defaultUnlockedLevelsJson", "[30,60,90,120,150,180,210,240,270]",
+        Make<Controller>("Controller", null, "json", "[]", "json_daily", "[]", "defaultUnlockedLevelsJson", "[30,60,90,120,150,180,210,240,270]",
             "themeMaterials", materials, "themeMedalColors", colors, "backGroundColors", colors,
             "menuController", menu, "gameController", gameController, "messagePanel", message, "title", Obj("Title", null),
             "premiumPanel", premium, "dailyChallengeManager", Make<DailyChallengeManager>("DailyChallengeManager", null),

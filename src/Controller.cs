@@ -202,14 +202,15 @@ public class Controller : MonoBehaviour
                 
                 // Levels are checked from highest to lowest. The first milestone reached and not
                 // yet flagged marks itself and every lower milestone as shown. For example, at
-                // level 95, 200 and 150 are not reached, so 90 and 30 are both flagged and later
-                // passes find nothing new.
+                // level 95, 200 and 150 are not reached, so 90 and 30 are both flagged, the premium
+                // panel opens once, and later passes find nothing new.
                 if (currentLevel >= levels[i] && PlayerPrefs.GetInt("DidShowPremiumOnLevel_"+ levels[i], 0) ==0)
                 {
                     for(int j=i; j < levels.Length; j++)
                     {
                         PlayerPrefs.SetInt("DidShowPremiumOnLevel_" + levels[j], 1);
                     }
+                    premiumPanel.Active();
                 }
             }
         }
@@ -411,7 +412,7 @@ public class Controller : MonoBehaviour
     public void SetUpPlayerPassedDataDaily(string value)
     {
         Debug.Log("DONE SETTING Data");        
-        dailyPlayerPassedTotal = GetValue(value, json);
+        dailyPlayerPassedTotal = GetValue(value, json_daily);
     }
 
     /// <summary>

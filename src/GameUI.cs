@@ -32,6 +32,7 @@ public class GameUI : MonoBehaviour, ICleanable
     public SkipPanel skipPanel;
 
     private Transform _transform;
+    private Coroutine hideUI;
 
     [SerializeField] private Transform bottomPanel;
     [SerializeField] private Transform sliceTextTransform;
@@ -516,7 +517,7 @@ public class GameUI : MonoBehaviour, ICleanable
         // skipped.
         if (gameObject.active)
         {
-            StartCoroutine(HideUI());
+            hideUI = StartCoroutine(HideUI());
             didShowMaxSlice = false;
             initMapPosition.y = -1;
         }
@@ -527,6 +528,8 @@ public class GameUI : MonoBehaviour, ICleanable
         if (_transform == null) _transform = transform;
         if (gameObject.active)
         {
+            // A slide-out still running would pull the other way and deactivate the shown HUD.
+            if (hideUI != null) StopCoroutine(hideUI);
             StartCoroutine(ShowUI());
         }
     }

@@ -90,6 +90,11 @@ public class ResultPanel : MonoBehaviour, OnBack, ICleanable
 
     IEnumerator WaitForMessage()
     {
+        // A notice shown by NextLevel is closed first, so the chapter message does not replace it.
+        while (Controller.Instance.messagePanel.gameObject.active)
+        {
+            yield return null;
+        }
 
         // Zero-based chapter: level 64 with 32 per chapter gives (63)/32 = 1.
         int chapter = (currentLevel - 1) / Controller.GetTotalLevelPerChapter(GameController.Instance.selectedLevelData.mode);

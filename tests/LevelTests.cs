@@ -117,7 +117,7 @@ public class LevelTests : LevelPlay
         Assert.Equal(1, PrefInfo.GetHardestModePhase());
     }
 
-    // Job 8: the last level ends a chapter: firework and medal message first, then thanks and the menu.
+    // Job 8: the last level ends a chapter: the coming-levels notice, firework and medal message, then thanks and the menu.
     [Fact]
     public void LastLevelShowsChapterMessageThenThanks()
     {
@@ -125,6 +125,8 @@ public class LevelTests : LevelPlay
         OpenLevel(560);
         Finish();
         Input("tap ResultPanel NextLevel");
+        Assert.Contains("后续关卡正在制作中", Text("MessagePanel.bodyText"));
+        Input("tap MessagePanel Close");
         Assert.Contains("Theme19</color>章节", Text("MessagePanel.bodyText"));
         Assert.Contains("3/84 个奖牌", Text("MessagePanel.bodyText"));
         Assert.True(Get<ParticleSystem>("Firework1").isPlaying);

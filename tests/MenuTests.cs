@@ -32,6 +32,9 @@ public class MenuTests : Play
         StartGame();
         Assert.Equal(new[] { 30, 60, 90, 120, 150, 180, 210, 240, 270 }, Controller.hardestModeUnlockedLevels);
         Assert.Equal(new[] { "7" }, Controller.Instance.hardestPlayerPassedTotal);
+        Controller.Instance.json_daily = "[3]";
+        Controller.Instance.SetUpPlayerPassedDataDaily("not json");
+        Assert.Equal(new[] { "3" }, Controller.Instance.dailyPlayerPassedTotal);
         Assert.Equal(5, PlayerPrefs.GetInt("TotalUnlockedLevel_normal"));
         Assert.True(PlayerPrefs.HasKey("TotalUnlockedLevel_christmas"));
         Assert.True(Up("Menu"));
@@ -82,7 +85,7 @@ public class MenuTests : Play
         Assert.Equal(Controller.Instance.backGroundColors[Controller.halloweenModeID], Get<Image>("Background").color);
     }
 
-    // Job 10: Escape closes an open hint panel first, then leaves the level, as Back does; premium milestones flagged.
+    // Job 10: Escape closes an open hint panel first, then leaves the level, as Back does; a premium milestone opens the panel once.
     [Fact]
     public void BackToMenu()
     {
@@ -95,9 +98,10 @@ public class MenuTests : Play
         Assert.True(Up("Menu"));
         Assert.False(Up("GameController") || Up("GameUI"));
         Assert.Equal(new[] { 0, 0, 1, 1 }, new[] { 200, 150, 90, 30 }.Select(l => PlayerPrefs.GetInt("DidShowPremiumOnLevel_" + l)));
-        Input("tap Menu SelectLevel 1", "wait 1", "tap GameUI Back", "wait 1");
+        Assert.True(Up("PremiumPanel"));
+        Input("key escape", "wait 0.5", "tap Menu SelectLevel 95", "wait 1", "tap GameUI Back", "wait 1");
         Assert.True(Up("Menu"));
-        Assert.False(Up("GameController"));
+        Assert.False(Up("GameController") || Up("PremiumPanel"));
     }
 
     // Job 15: the price shows; an unpaid purchase closes the popup, keeps ads and offline shows the tip; Escape closes it.

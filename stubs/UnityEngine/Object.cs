@@ -258,6 +258,10 @@ namespace UnityEngine
             return c;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+        }
 
         public void Invoke(string methodName, float delay)
         {
