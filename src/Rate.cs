@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Rating prompt; nothing opens it (GAPS D.7).
+// Rating prompt; nothing opens it.
 public class Rate : MonoBehaviour
 {
     public bool IsActive()

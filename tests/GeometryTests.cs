@@ -8,7 +8,7 @@ public class GeometryTests : LevelPlay
 {
     static void NoSliceLimit() => Scenes.Set(Map, "isSliceLimit", false);
 
-    // Rule: 3 medals within the allowed cuts, 2 at one over, 1 beyond.
+    // 3 medals within the allowed cuts, 2 at one over, 1 beyond.
     [Fact]
     public void MedalsFollowTheCuts()
     {
@@ -26,7 +26,7 @@ public class GeometryTests : LevelPlay
         }
     }
 
-    // Rule: the pieces of a cut add up to the block (a cut through corners too); a swipe that misses splits nothing.
+    // The pieces of a cut add up to the block (a cut through corners too); a swipe that misses splits nothing.
     [Fact]
     public void SplitPiecesAddUpAndMissesSplitNothing()
     {
@@ -41,7 +41,7 @@ public class GeometryTests : LevelPlay
         Assert.Equal(4f, Pieces.Sum(b => b.mass), 4);
     }
 
-    // Rule: ear clipping gives n-2 clockwise triangles covering the polygon, concave or wound either way.
+    // Ear clipping gives n-2 clockwise triangles covering the polygon, concave or wound either way.
     [Fact]
     public void EarClippingCoversThePolygon()
     {
@@ -67,7 +67,7 @@ public class GeometryTests : LevelPlay
         }
     }
 
-    // Rule: the store's paid answer, set by the test itself, grants hints, skips and premium (unpaid: jobs 11, 12, 15).
+    // The store's paid answer, set by the test itself, grants hints, skips and premium (unpaid: see the hint, skip and premium tests).
     [Fact]
     public void StoreGrantsWhenPaid()
     {
@@ -79,7 +79,7 @@ public class GeometryTests : LevelPlay
         Assert.False(PrefInfo.IsUsingAd());
     }
 
-    // Rule: the social offer needs the remote flag, the minimum level, and counts result screens up to its frequency.
+    // The social offer needs the remote flag, the minimum level, and counts result screens up to its frequency.
     [Fact]
     public void SocialOfferGating()
     {

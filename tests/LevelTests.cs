@@ -35,7 +35,7 @@ public class LevelTests : LevelPlay
         }
     }
 
-    // Job 6: a cut counts and splits the block; past the limit: red counter, shake, every third try the message.
+    // A cut counts and splits the block; past the limit: red counter, shake, every third try the message.
     [Fact]
     public void SliceCountsUpToTheLimitThenWarns()
     {
@@ -57,7 +57,7 @@ public class LevelTests : LevelPlay
         Assert.Equal("2/2", Text("MaxSliceText"));
     }
 
-    // Job 7: result after 0.7 s with medals and a congratulation; the unlocked total grows on the first finish only.
+    // Result after 0.7 s with medals and a congratulation; the unlocked total grows on the first finish only.
     [Fact]
     public void FinishShowsResultAndUnlocksOnce()
     {
@@ -75,7 +75,7 @@ public class LevelTests : LevelPlay
         Assert.Equal(1, PrefInfo.GetTotalUnlockedLevel(GameMode.normal));
     }
 
-    // Jobs 7 and 8: a first 3-medal challenge gives a hint and the present box before the result; next: today's end.
+    // A first 3-medal challenge gives a hint and the present box before the result; next: today's end.
     [Fact]
     public void ChallengePresentBeforeResultThenTodaysEnd()
     {
@@ -94,7 +94,7 @@ public class LevelTests : LevelPlay
         Assert.True(On("Menu"));
     }
 
-    // Job 8: reaching a hardest-mode phase shows the confirm panel once; the next level starts after the flash.
+    // Reaching a hardest-mode phase shows the confirm panel once; the next level starts after the flash.
     [Fact]
     public void NextLevelConfirmsHardestPhaseOnce()
     {
@@ -117,7 +117,7 @@ public class LevelTests : LevelPlay
         Assert.Equal(1, PrefInfo.GetHardestModePhase());
     }
 
-    // Job 8: the last level ends a chapter: the coming-levels notice, firework and medal message, then thanks and the menu.
+    // The last level ends a chapter: the coming-levels notice, firework and medal message, then thanks and the menu.
     [Fact]
     public void LastLevelShowsChapterMessageThenThanks()
     {
@@ -135,7 +135,7 @@ public class LevelTests : LevelPlay
         Assert.True(On("Menu"));
     }
 
-    // Job 9: retry restarts; the worm after 8 retries; the stuck panel once at the 10th, its hint with none saved restarts.
+    // Retry restarts; the worm after 8 retries; the stuck panel once at the 10th, its hint with none saved restarts.
     [Fact]
     public void RetryRestartsAndStuckPanelShowsOnce()
     {
@@ -159,7 +159,7 @@ public class LevelTests : LevelPlay
         Assert.False(On("HintPanel_Stuck"));
     }
 
-    // Job 9: taking the stuck panel's hint shows the cut and does not restart.
+    // Taking the stuck panel's hint shows the cut and does not restart.
     [Fact]
     public void StuckHintShowsTheCutWithoutRestart()
     {
@@ -174,7 +174,7 @@ public class LevelTests : LevelPlay
         Assert.Equal(0, Hints);
     }
 
-    // Job 20: a plate starts its platform once; the ground's mesh comes from its collider.
+    // A plate starts its platform once; the ground's mesh comes from its collider.
     [Fact]
     public void PlateStartsPlatformOnceAndGroundHasMesh()
     {
@@ -193,7 +193,7 @@ public class LevelTests : LevelPlay
         Assert.Equal(start, platform.localPosition);
     }
 
-    // Job 20: in Halloween a ghost pops only for a block of its type, stops, floats away and finishes the level.
+    // In Halloween a ghost pops only for a block of its type, stops, floats away and finishes the level.
     [Fact]
     public void GhostPopsForItsTypeAndFloatsAway()
     {
@@ -216,7 +216,7 @@ public class LevelTests : LevelPlay
         Assert.True(On("ResultPanel"));
     }
 
-    // Job 21: the camera goes to the map's top, after a restart to the first hint; the slider moves it and locks input.
+    // The camera goes to the map's top, after a restart to the first hint; the slider moves it and locks input.
     [Fact]
     public void ChallengeScrollerMovesCameraAndLocksInput()
     {

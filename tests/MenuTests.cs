@@ -21,7 +21,7 @@ public class MenuTests : Play
         return Music();
     }
 
-    // Job 4: saved data read (bad thresholds: the default), totals seeded only where missing, menu and music, daily set up.
+    // Saved data read (bad thresholds: the default), totals seeded only where missing, menu and music, daily set up.
     [Fact]
     public void GameStart()
     {
@@ -45,7 +45,7 @@ public class MenuTests : Play
         Assert.Equal("jinglebell", MusicAfterLevelOf(5));
     }
 
-    // Job 5: level number, mode name, theme and background; the first normal level's tutorial shows once.
+    // Level number, mode name, theme and background; the first normal level's tutorial shows once.
     [Fact]
     public void OpenFirstLevel()
     {
@@ -70,7 +70,7 @@ public class MenuTests : Play
         Assert.True(Up("Menu"));
     }
 
-    // Job 5: Halloween locked below 2 normal levels, challenge below 161; the lock message, then the menu.
+    // Halloween locked below 2 normal levels, challenge below 161; the lock message, then the menu.
     [Fact]
     public void LockedModes()
     {
@@ -85,7 +85,7 @@ public class MenuTests : Play
         Assert.Equal(Controller.Instance.backGroundColors[Controller.halloweenModeID], Get<Image>("Background").color);
     }
 
-    // Job 10: Escape closes an open hint panel first, then leaves the level, as Back does; a premium milestone opens the panel once.
+    // Escape closes an open hint panel first, then leaves the level, as Back does; a premium milestone opens the panel once.
     [Fact]
     public void BackToMenu()
     {
@@ -104,7 +104,7 @@ public class MenuTests : Play
         Assert.False(Up("GameController") || Up("PremiumPanel"));
     }
 
-    // Job 15: the price shows; an unpaid purchase closes the popup, keeps ads and offline shows the tip; Escape closes it.
+    // The price shows; an unpaid purchase closes the popup, keeps ads and offline shows the tip; Escape closes it.
     [Fact]
     public void Premium()
     {
@@ -120,7 +120,7 @@ public class MenuTests : Play
         Assert.False(Up("PremiumPanel"));
     }
 
-    // Job 16: Escape at the menu opens Exit; Close or Escape closes it.
+    // Escape at the menu opens Exit; Close or Escape closes it.
     [Fact]
     public void ExitPopup()
     {
@@ -135,7 +135,7 @@ public class MenuTests : Play
         Assert.False(Up("Exit"));
     }
 
-    // Job 16: Quit ends the example program's process before its next input line.
+    // Quit ends the example program's process before its next input line.
     [Fact]
     public void ExitQuit()
     {
@@ -154,7 +154,7 @@ public class MenuTests : Play
         Assert.NotEqual(0, example.ExitCode);
     }
 
-    // Job 18: offline the sign-in shows the connection message, online the sign-in panel.
+    // Offline the sign-in shows the connection message, online the sign-in panel.
     [Fact]
     public void SignIn()
     {
@@ -180,7 +180,7 @@ public class MenuTests : Play
         Assert.Equal(kept, DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("DailyChallengeStartTime")) > TimeSpan.TicksPerHour);
     }
 
-    // Job 22: 24 h after the last start a new day clears the challenge progress; within 24 h it stays.
+    // 24 h after the last start a new day clears the challenge progress; within 24 h it stays.
     [Fact]
     public void DailyChallenge()
     {

@@ -24,7 +24,7 @@ public class ServiceTests : LevelPlay
         return Regex.Matches(log.ToString(), "interstitial shown").Count;
     }
 
-    // Job 11: a hint is taken and its cut shown; with none or an unpaid purchase nothing; the panel locks the buttons.
+    // A hint is taken and its cut shown; with none or an unpaid purchase nothing; the panel locks the buttons.
     [Fact]
     public void HintShowsTheCutAndUnpaidGivesNone()
     {
@@ -44,7 +44,7 @@ public class ServiceTests : LevelPlay
         Assert.Equal(new Vector3(2f, 1f, -5f), Find("EndPointer").transform.localPosition);
     }
 
-    // Job 12: a skip closes the panel and finishes with no medals, the result holding the buttons; with none or unpaid nothing.
+    // A skip closes the panel and finishes with no medals, the result holding the buttons; with none or unpaid nothing.
     [Fact]
     public void SkipFinishesWithNoMedalsAndUnpaidGivesNone()
     {
@@ -63,7 +63,7 @@ public class ServiceTests : LevelPlay
         Assert.Equal(1, PrefInfo.GetTotalUnlockedLevel(GameMode.normal));
     }
 
-    // Job 13: the ad gives a hint and the next level; again at once the cool-down refuses it.
+    // The ad gives a hint and the next level; again at once the cool-down refuses it.
     [Fact]
     public void AdFreeHintThenCoolDown()
     {
@@ -80,7 +80,7 @@ public class ServiceTests : LevelPlay
         Assert.True(On("ResultPanel"));
     }
 
-    // Job 14: no interstitial up to normal level 15; later one when the count runs out, reset only when it shows.
+    // No interstitial up to normal level 15; later one when the count runs out, reset only when it shows.
     [Fact]
     public void InterstitialPacing()
     {
@@ -100,7 +100,7 @@ public class ServiceTests : LevelPlay
         Assert.Equal(6, Game.countTilAd);
     }
 
-    // Job 17: share rewards once; the fan page rewards only a return after 3 s; done offers are not made again.
+    // Share rewards once; the fan page rewards only a return after 3 s; done offers are not made again.
     [Fact]
     public void SocialOfferRewardsOnce()
     {
@@ -131,7 +131,7 @@ public class ServiceTests : LevelPlay
         Assert.False(On("FacebookPanel"));
     }
 
-    // Job 19: effects are pooled (reused when stopped, grown when all busy), explosions coloured; the flash fades.
+    // Effects are pooled (reused when stopped, grown when all busy), explosions coloured; the flash fades.
     [Fact]
     public void EffectsPoolAndFlashFades()
     {

@@ -14,7 +14,7 @@ public class StartTests : Play
         return state.Current(0) + (state.Loop(0) ? "+" : "");
     }
 
-    // Job 1: with the server up the sign check is refused; Jump2Offical opens the official link and quits.
+    // With the server up the sign check is refused; Jump2Offical opens the official link and quits.
     [Fact]
     public void GateRefusesSign()
     {
@@ -27,7 +27,7 @@ public class StartTests : Play
         Assert.True(EngineHost.QuitRequested);
     }
 
-    // Job 1: server down: the offline path loads "open"; below the minimum version the warning shows instead.
+    // Server down: the offline path loads "open"; below the minimum version the warning shows instead.
     [Fact]
     public void GateOffline()
     {
@@ -39,7 +39,7 @@ public class StartTests : Play
         Assert.Null(Find("GDPR"));
     }
 
-    // Job 2: consent panel on the first start, cancel then agree; no panel on the next start.
+    // Consent panel on the first start, cancel then agree; no panel on the next start.
     [Fact]
     public void Consent()
     {
@@ -58,7 +58,7 @@ public class StartTests : Play
         Assert.False(Up("GDPR"));
     }
 
-    // Job 3: dotted text cycles, a tap jumps once (a tap while jumping restarts nothing), game scene after ~1.5 s.
+    // Dotted text cycles, a tap jumps once (a tap while jumping restarts nothing), game scene after ~1.5 s.
     [Fact]
     public void LoadingScreen()
     {
@@ -81,7 +81,7 @@ public class StartTests : Play
         Assert.NotNull(Find("Controller"));
     }
 
-    // Job 23: the header's walk, jump and wait animations on track 0.
+    // The header's walk, jump and wait animations on track 0.
     [Fact]
     public void HeaderAnimations()
     {
