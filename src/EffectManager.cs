@@ -34,10 +34,10 @@ public class EffectManager : MonoBehaviour {
     /// type was never added in Init.
     /// </summary>
     public EffectAbstract GetEffect(EffectType type) {
-        List<EffectAbstract> temp = effectList[type];
-        for (int i = 0; i < temp.Count; i++) {
-            if (!temp[i].IsActive()) {
-                return temp[i];
+        List<EffectAbstract> pool = effectList[type];
+        for (int i = 0; i < pool.Count; i++) {
+            if (!pool[i].IsActive()) {
+                return pool[i];
             }
         }
         // May return null when the prefab lookup or instantiation fails.
@@ -63,25 +63,25 @@ public class EffectManager : MonoBehaviour {
     /// the same type twice throws on the dictionary key.
     /// </summary>
     private void InstantiateEffect(EffectType type,int amount = 16) {
-        List<EffectAbstract> amounts = new List<EffectAbstract>();
+        List<EffectAbstract> pool = new List<EffectAbstract>();
         for (int i = 0; i < amount; i++) {
-            GameObject temp = Instantiate(effectPrefabs[(int)type], _transform);
-            EffectAbstract temp1 = temp.GetComponent<EffectAbstract>();
-            amounts.Add(temp1);
+            GameObject instance = Instantiate(effectPrefabs[(int)type], _transform);
+            EffectAbstract effect = instance.GetComponent<EffectAbstract>();
+            pool.Add(effect);
             // Created inactive so the new instance reads as idle and can be handed out.
-            temp.active = false;
+            instance.active = false;
         }
-        effectList.Add(type, amounts);
+        effectList.Add(type, pool);
     }
 
     private EffectAbstract CustomInstantiate(EffectType type) {
         try {
-            List<EffectAbstract> amounts = effectList[type];
-            GameObject temp = Instantiate(effectPrefabs[(int)type], _transform);
-            EffectAbstract temp1 = temp.GetComponent<EffectAbstract>();
-            amounts.Add(temp1);
-            temp.active = false;
-            return temp1;
+            List<EffectAbstract> pool = effectList[type];
+            GameObject instance = Instantiate(effectPrefabs[(int)type], _transform);
+            EffectAbstract effect = instance.GetComponent<EffectAbstract>();
+            pool.Add(effect);
+            instance.active = false;
+            return effect;
         } catch {
             return null;
         }

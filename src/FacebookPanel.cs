@@ -40,8 +40,8 @@ public class FacebookPanel : MonoBehaviour {
         // Counts level ends; with a frequency of 3 the offer appears on every third call, then the
         // counter resets.
         attemp++;
-        int minapp = PrefInfo.GetFacebookServiceFrequent();
-        if (attemp < minapp) {
+        int frequency = PrefInfo.GetFacebookServiceFrequent();
+        if (attemp < frequency) {
             return;
         } else {
             attemp = 0;

@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable,OnBack
             if (!didShowStuck) {
                 didShowStuck = true;
                 countHint = 1000000;
-                StartCoroutine(WaitForStuckHIntPanel());
+                StartCoroutine(WaitForStuckHintPanel());
             } else {
                 Flash.Instance.Active();
 
@@ -382,7 +382,7 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable,OnBack
         isUsingHint = true;
     }
 
-    private IEnumerator WaitForStuckHIntPanel() {
+    private IEnumerator WaitForStuckHintPanel() {
         // Showing the stuck panel pushes the next interstitial one level further away.
         countTilAd ++;
         ui.hintPanel_Stuck.Active();

@@ -29,7 +29,7 @@ public class GameLoader : MonoBehaviour
         LoadScene();
         // The text loop runs as long as this component is enabled, cycling six frames of 0.15 s
         // each, so one full cycle of dots takes 0.9 s.
-        StartCoroutine(Interface());
+        StartCoroutine(AnimateLoadingText());
     }
     public void Walk()
     {
@@ -68,7 +68,7 @@ public class GameLoader : MonoBehaviour
     {
         StartCoroutine(DoLoad());
     }
-    private IEnumerator Interface()
+    private IEnumerator AnimateLoadingText()
     {
         while (enabled)
         {

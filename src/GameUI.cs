@@ -254,14 +254,14 @@ public class GameUI : MonoBehaviour, ICleanable
     public void MaxWarning()
     {
         countWarning++;
-        StartCoroutine(Poppop(sliceModeText.transform));
+        StartCoroutine(PopText(sliceModeText.transform));
         CameraShake.Instance.Shake(0.05f, 0.08f);
         if (countWarning >= 3)
         {
             countWarning = 0;
             
             Controller.Instance.messagePanel.SetUp(string.Empty, string.Empty, "...");
-            Controller.Instance.messagePanel.MaxSliceTUt(currentCut, maxCut);
+            Controller.Instance.messagePanel.MaxSliceTut(currentCut, maxCut);
             Controller.Instance.messagePanel.Active();
         }
     }
@@ -317,7 +317,7 @@ public class GameUI : MonoBehaviour, ICleanable
             if (currentCut == totalCut)
             {
                 sliceModeText.color = Color.red;
-                StartCoroutine(Poppop(sliceModeText.transform));
+                StartCoroutine(PopText(sliceModeText.transform));
             }
             else
             {
@@ -342,14 +342,14 @@ public class GameUI : MonoBehaviour, ICleanable
         // changes.
         if (!totalStarText.text.Equals(currentStar + "/" + totalStar))
         {
-            StartCoroutine(Poppop(totalStarText.transform));
+            StartCoroutine(PopText(totalStarText.transform));
         }
         if (!totalSliceText.text.Equals(currentCut + "/" + totalCut))
         {
             // Cancels any running enlarge so the pop starts from the default scale.
             sliceTextTransform.localPosition = defPos;
             sliceTextTransform.localScale = defScale;
-            StartCoroutine(Poppop(totalSliceText.transform));
+            StartCoroutine(PopText(totalSliceText.transform));
         }
 
         totalSliceText.text = currentCut + "/" + totalCut;
@@ -365,7 +365,7 @@ public class GameUI : MonoBehaviour, ICleanable
             if (currentCut == totalCut)
             {
                 sliceModeText.color = Color.red;
-                StartCoroutine(Poppop(sliceModeText.transform));
+                StartCoroutine(PopText(sliceModeText.transform));
             }
             else
             {
@@ -389,13 +389,13 @@ public class GameUI : MonoBehaviour, ICleanable
         // whole number changes.
         if (!totalMassText.text.Equals(((int)currentMass) + "/" + totalMass))
         {
-            StartCoroutine(Poppop(totalMassText.transform));
+            StartCoroutine(PopText(totalMassText.transform));
         }
         if (!totalSliceText.text.Equals(currentCut + "/" + totalCut))
         {
             sliceTextTransform.localPosition = defPos;
             sliceTextTransform.localScale = defScale;
-            StartCoroutine(Poppop(totalSliceText.transform));
+            StartCoroutine(PopText(totalSliceText.transform));
         }
         totalSliceText.text = currentCut + "/" + totalCut;
         totalMassText.text = ((int)currentMass) + "/" + totalMass;
@@ -422,7 +422,7 @@ public class GameUI : MonoBehaviour, ICleanable
     /// Briefly scales a text up by 0.2 and back. The flag is shared across all texts, so a pop
     /// asked for while another runs is skipped, not queued.
     /// </summary>
-    private IEnumerator Poppop(Transform obj)
+    private IEnumerator PopText(Transform obj)
     {
         if (isPopping) { yield break; }
         isPopping = true;
@@ -452,7 +452,7 @@ public class GameUI : MonoBehaviour, ICleanable
             if (currentCut == totalCut)
             {
                 sliceModeText.color = Color.red;
-                StartCoroutine(Poppop(sliceModeText.transform));
+                StartCoroutine(PopText(sliceModeText.transform));
             }
             else
             {
@@ -473,13 +473,13 @@ public class GameUI : MonoBehaviour, ICleanable
         totalMassText.gameObject.active = true;
         if (!totalMassText.text.Equals(currentBox + "/" + totalZone))
         {
-            StartCoroutine(Poppop(totalMassText.transform));
+            StartCoroutine(PopText(totalMassText.transform));
         }
         if (!totalSliceText.text.Equals(currentCut + "/" + totalCut))
         {
             sliceTextTransform.localPosition = defPos;
             sliceTextTransform.localScale = defScale;
-            StartCoroutine(Poppop(totalSliceText.transform));
+            StartCoroutine(PopText(totalSliceText.transform));
         }
         totalSliceText.text = currentCut + "/" + totalCut;
         totalMassText.text = currentBox + "/" + totalZone;

@@ -42,7 +42,7 @@ public class MessagePanel : MonoBehaviour
         mode1Tutorial.active = true;
     }
 
-    public void MaxSliceTUt(int current, int max)
+    public void MaxSliceTut(int current, int max)
     {
         maxSliceTutorial.active = true;
         maxSliceText.text = current + "/" + max;
