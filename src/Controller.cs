@@ -138,7 +138,7 @@ public class Controller : MonoBehaviour
             GameMode mode = (GameMode)i;
             // Only missing keys are seeded, from the finished-level count, so saved unlock totals
             // are never overwritten.
-            if (!PlayerPrefs.HasKey("TotalUnlockedLevel_" + PrefInfo.modeName[(int)mode]))
+            if (!PlayerPrefs.HasKey("TotalUnlockedLevel_" + PrefInfo.modeName[i]))
             {
                 PrefInfo.SetTotalUnlockedLevel(PrefInfo.GetTotalFinishedLevel(mode), mode);
             } 
@@ -193,7 +193,7 @@ public class Controller : MonoBehaviour
 
         // The first call comes from startup, before any level is selected, so the milestone check
         // is skipped then.
-        if (!first && (PrefInfo.IsUsingAd()))
+        if (!first && PrefInfo.IsUsingAd())
         {
             int currentLevel = gameController.selectedLevelData.level;
             int[] levels = new int[] { 200,150,90,30 };
@@ -424,8 +424,7 @@ public class Controller : MonoBehaviour
         List<string> tempValue = new List<string>();
         try
         {
-            LitJson.JsonData data = new LitJson.JsonData();
-            data = LitJson.JsonMapper.ToObject(json);
+            LitJson.JsonData data = LitJson.JsonMapper.ToObject(json);
             for (int i = 0; i < data.Count; i++)
             {
                 tempValue.Add(data[i].ToString());

@@ -283,7 +283,6 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable,OnBack
     }
 
     private IEnumerator HideGame() {
-        Vector2 from = new Vector2(0f, 0f);
         Vector2 to = new Vector2(8.5f, 0f);
         // Lerps 30% of the remaining distance each frame toward x = 8.5, so the loop ends after
         // passing x = 8, and the position snaps to exactly 8.
@@ -373,7 +372,7 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable,OnBack
                 countHint = UnityEngine.Random.RandomRange(13,16);
             }
         } else if (selectedLevelData.mode.Equals(GameMode.hardest)) {
-            countHint = countHint = UnityEngine.Random.RandomRange(11, 16);
+            countHint = UnityEngine.Random.RandomRange(11, 16);
 		}
     }
 

@@ -151,9 +151,7 @@ public class GameUI : MonoBehaviour, ICleanable
             scroller.gameObject.SetActive(false);
             skipAndHintHolder.SetActive(true);
         }
-        // This also overwrites _newColor, but the pointers were already tinted with the chapter
-        // color above, so it affects only the two amount images.
-        amountHintImage.color = amountSkipImage.color = _newColor = Controller.Instance.GetThemeColor(0, levelData.mode);
+        amountHintImage.color = amountSkipImage.color = Controller.Instance.GetThemeColor(0, levelData.mode);
         SetCamera(0f);
         canPress = true;
     }
@@ -535,7 +533,6 @@ public class GameUI : MonoBehaviour, ICleanable
     }
     IEnumerator HideUI()
     {
-        Vector2 from = Vector2.zero;
         Vector2 to = new Vector2(550f, 0f);
         // Slides right until x passes 500, then snaps and deactivates; the target of 550
         // overshoots so the lerp reaches 500 in finite frames.

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class GhostDecorate : MonoBehaviour
 {
-    public GhostDecorate()
-    {
-    }
-
     void Start()
     {
         

@@ -9,10 +9,6 @@ public class GhostDecorate2 : MonoBehaviour
     [SerializeField] GameObject[] objs;
     int index = 0;
     [SerializeField] float timer = 20f;
-    public GhostDecorate2()
-    {
-    }
-
     // Start is called before the first frame update
     void Start()
     {

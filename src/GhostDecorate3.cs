@@ -11,10 +11,6 @@ public class GhostDecorate3 : MonoBehaviour
     }
     public void PlaySpriseSFX() { SoundManager.Instance.PlaySFX(SFX.suprise, 0.3f); }
     public void Deactive() { gameObject.active = false; }
-  
-    public GhostDecorate3()
-    {
-    }
 
     // Start is called before the first frame update
     void Start()

@@ -8,9 +8,6 @@ public class Ground : MonoBehaviour
 {
     private Polygon.ColliderType colliderType;
     public Material material;
-    public Ground()
-    {
-    }
 
     void Start()
     {
@@ -20,13 +17,9 @@ public class Ground : MonoBehaviour
     public void Initialize()
     {
         colliderType = Polygon.GetColliderType(gameObject);
-        var collider = Polygon.GetListFromCollider(gameObject);
-       
-        
         // Generates the mesh at unit scale and zero offset; a MeshRenderer must be on the same
         // object or the material assignment throws.
         GenerateMesh(gameObject, Polygon.CreateFromCollider(gameObject), new Vector2(1, 1), Vector2.zero);
-        MeshRenderer meshr = GetComponent<MeshRenderer>();
-        meshr.material = material;
+        GetComponent<MeshRenderer>().material = material;
     }
 }

@@ -136,8 +136,7 @@ public class ResultPanel : MonoBehaviour, OnBack, ICleanable
 
         }
         SoundManager.Instance.PlaySFX(SFX.win, 0.5f);
-        EffectManager.Instance.
-            FireWork();
+        EffectManager.Instance.FireWork();
 
         if (currentMode.Equals(GameMode.normal))
         {
@@ -269,14 +268,13 @@ public class ResultPanel : MonoBehaviour, OnBack, ICleanable
 
     IEnumerator PrepareMedal(int totalStar)
     {
-        // The medal sounds are consecutive SFX values starting at 8, one step higher for each
-        // medal.
-        int sfx = 8;
+        // The medal sounds are consecutive SFX values from medal1, one step higher for each medal.
+        SFX sfx = SFX.medal1;
 
         yield return new WaitForSeconds(0.2f);
         for(int i = 0; i < totalStar; i++)
         {
-            SoundManager.Instance.PlaySFX((SFX) sfx, 0.3f);
+            SoundManager.Instance.PlaySFX(sfx, 0.3f);
             yield return new WaitForSeconds(0.1f);
             StartCoroutine(MedalPop(i));
             sfx++;
